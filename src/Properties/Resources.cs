@@ -1,0 +1,47 @@
+namespace ThrottleStorage.Properties
+{
+	/// <summary>
+	/// Strongly typed access to the embedded resources of this assembly.
+	/// </summary>
+	internal class Resources
+	{
+		private static System.Resources.ResourceManager _resMgr;
+
+		private static System.Globalization.CultureInfo _resCulture;
+
+		internal Resources()
+		{
+		}
+
+		[global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+		public static System.Resources.ResourceManager ResourceManager
+		{
+			get
+			{
+				bool flag = _resMgr == null;
+				if (flag)
+				{
+					// The base name must match the embedded resource name, or lookups throw
+					// MissingManifestResourceException. Created lazily on first access.
+					System.Resources.ResourceManager resMgr = new System.Resources.ResourceManager("ThrottleStorage.Properties.Resources", typeof(Resources).Assembly);
+					System.Resources.ResourceManager resMgr2 = resMgr;
+					_resMgr = resMgr2;
+				}
+				return _resMgr;
+			}
+		}
+
+		[global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+		public static System.Globalization.CultureInfo Culture
+		{
+			get
+			{
+				return _resCulture;
+			}
+			set
+			{
+				_resCulture = value;
+			}
+		}
+	}
+}
