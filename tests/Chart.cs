@@ -122,10 +122,14 @@ namespace ThrottleStorage.Tests
 			return map;
 		}
 
+		public static Point Middle(List<Point> points)
+		{
+			return points[points.Count/2];
+		}
+
 		public Point Find(string name)
 		{
-			List<Point> points = Map()[name];
-			return points[points.Count/2];
+			return Middle(Map()[name]);
 		}
 
 		/// <summary>

@@ -46,7 +46,7 @@ namespace ThrottleStorage.Tests
 			using (Chart chart = Chart.Open())
 			{
 				var before = chart.Map();
-				Assert.True(chart.LongPress(chart.Find("mid"), "Exclude from report"));
+				Assert.True(chart.LongPress(Chart.Middle(before["mid"]), "Exclude from report"));
 				var after = chart.Map();
 				Assert.False(after.ContainsKey("mid"));
 				Assert.InRange(after["big"].Count + after["small"].Count,

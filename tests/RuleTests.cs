@@ -92,7 +92,7 @@ namespace ThrottleStorage.Tests
 			using (Chart chart = Chart.Open())
 			{
 				var big = chart.Map()["big"];
-				Point at = big[big.Count/2];
+				Point at = Chart.Middle(big);
 				Func<double, Point> away = d => big.First(p => Math.Abs(Math.Sqrt((p.X-at.X)*(p.X-at.X) + (p.Y-at.Y)*(p.Y-at.Y)) - d) < 1.5);
 				Assert.True(chart.LongPress(at, away(19), 2.5, null));
 				Assert.False(chart.LongPress(at, away(22), 2.5, null));
