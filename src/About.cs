@@ -118,9 +118,9 @@ namespace ThrottleStorage
 				// Starting a URL relies on shell execute, which .NET Framework uses by default.
 				System.Diagnostics.Process.Start("http://www.updates.example", "");
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
-				Debug.WriteLine(""+e, "Exception");
+				Debug.WriteLine(""+ex, "Exception");
 			}
 		}
 	}

@@ -203,22 +203,27 @@ namespace ThrottleStorage
 		{
 			foreach (ToolBarButton b in toolBar1.Buttons)
 					b.Enabled = false;
+			root = null;
+			caroot = null;
+			currentroot = null;
+			excluded.Clear();
 			Thread rth = new Thread(delegate()
 			{
-				root = null;
-				caroot = null;
-				currentroot = null;
-				excluded.Clear();
-				Invoke(new VoideDelegate(Refresh));
-				// The Folder constructor walks the whole tree synchronously on this worker thread.
-				root = new Folder("\\");
-				currentroot = root;
-				Invoke(new VoideDelegate(delegate()
-					{
-						foreach (ToolBarButton b in toolBar1.Buttons)
-								b.Enabled = true;
-						Refresh();
-				}));
+				// Closing the window during the scan makes Invoke throw, which ends the scan here.
+				try
+				{
+					Invoke(new VoideDelegate(Refresh));
+					// The Folder constructor walks the whole tree synchronously on this worker thread.
+					root = new Folder("\\");
+					currentroot = root;
+					Invoke(new VoideDelegate(delegate()
+						{
+							foreach (ToolBarButton b in toolBar1.Buttons)
+									b.Enabled = true;
+							Refresh();
+					}));
+				}
+				catch (Exception) {}
 			});
 			rth.Start();
 		}
@@ -258,8 +263,9 @@ namespace ThrottleStorage
 
 				// Width/2 and Height/2 are the centre; the mouse handler uses the same values, so
 				// hit-testing lines up with the drawing.
-				g.FillEllipse(new SolidBrush(Color.LightGray), new Rectangle(Width/2-levelsincrease, Height/2-levelsincrease, 2*levelsincrease, 2*levelsincrease));
+				g.FillEllipse(Brushes.LightGray, new Rectangle(Width/2-levelsincrease, Height/2-levelsincrease, 2*levelsincrease, 2*levelsincrease));
 				DrawFolders(currentroot, 0, Math.PI*2, levelsincrease, g, 0);
+				g.Dispose();
 				e.Graphics.DrawImage(b, 0, 0);
 				b.Dispose();
 			}
@@ -318,6 +324,7 @@ namespace ThrottleStorage
 					start+=angle+0.02;
 				}
 			}
+			transact.Dispose();
 		}
 
 		/// <summary>
@@ -362,6 +369,7 @@ namespace ThrottleStorage
 				g.FillRectangle(new SolidBrush(BackColor), radius, 0, radius, radius*2);
 				g.FillPolygon(new SolidBrush(BackColor), new Point[]{new Point(radius, radius), new Point(sx, sy), new Point(0, sy), new Point(0, radius*2), new Point(radius, radius*2)});
 			}
+			g.Dispose();
 			return b;
 		}
 
@@ -594,13 +602,13 @@ namespace ThrottleStorage
 			Form1_MouseMove(sender, e);
 
 			// The context menu is shown after 2000 ms only if this same press is still held, has
-			// not moved, and something is selected.
+			// not moved, and something is still selected when the UI thread shows it.
+			int h = hash;
 			new Thread(delegate()
 				{
-					int h = hash;
 					Thread.Sleep(2000);
 					if (!moved && h==hash && selected!=null)
-						Invoke(new VoideDelegate(delegate() { context.Show(this, new Point(e.X, e.Y)); }));
+						Invoke(new VoideDelegate(delegate() { if (selected!=null) context.Show(this, new Point(e.X, e.Y)); }));
 				}).Start();
 		}
 		

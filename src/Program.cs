@@ -8,7 +8,7 @@ namespace ThrottleStorage
 		/// <summary>
 		/// The main entry point for the application.
 		/// </summary>
-		[MTAThread]
+		[STAThread]
 		static void Main()
 		{
 			// The Form1 constructor sets the static instance that folder scanning reports its
