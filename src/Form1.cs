@@ -207,12 +207,12 @@ namespace ThrottleStorage
 			caroot = null;
 			currentroot = null;
 			excluded.Clear();
+			Refresh();
 			Thread rth = new Thread(delegate()
 			{
 				// Closing the window during the scan makes Invoke throw, which ends the scan here.
 				try
 				{
-					Invoke(new VoideDelegate(Refresh));
 					// The Folder constructor walks the whole tree synchronously on this worker thread.
 					root = new Folder("\\");
 					currentroot = root;
