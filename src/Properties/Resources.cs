@@ -18,14 +18,11 @@ namespace ThrottleStorage.Properties
 		{
 			get
 			{
-				bool flag = _resMgr == null;
-				if (flag)
+				if (_resMgr == null)
 				{
 					// The base name must match the embedded resource name, or lookups throw
 					// MissingManifestResourceException. Created lazily on first access.
-					System.Resources.ResourceManager resMgr = new System.Resources.ResourceManager("ThrottleStorage.Properties.Resources", typeof(Resources).Assembly);
-					System.Resources.ResourceManager resMgr2 = resMgr;
-					_resMgr = resMgr2;
+					_resMgr = new System.Resources.ResourceManager("ThrottleStorage.Properties.Resources", typeof(Resources).Assembly);
 				}
 				return _resMgr;
 			}
