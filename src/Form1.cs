@@ -188,7 +188,7 @@ namespace ThrottleStorage
 			InitializeComponent();
 		}
 
-		private delegate void VoideDelegate();
+		private delegate void VoidDelegate();
 		private int maxlevels = 5;
 		private int levelsincrease = 30;
 		private Folder root;
@@ -216,7 +216,7 @@ namespace ThrottleStorage
 					// The Folder constructor walks the whole tree synchronously on this worker thread.
 					root = new Folder("\\");
 					currentroot = root;
-					Invoke(new VoideDelegate(delegate()
+					Invoke(new VoidDelegate(delegate()
 						{
 							foreach (ToolBarButton b in toolBar1.Buttons)
 									b.Enabled = true;
@@ -499,7 +499,7 @@ namespace ThrottleStorage
 				Parent = null;
 				SubFolders = new List<Folder>();
 				DirectoryInfo = new DirectoryInfo(directory);
-				instance.Invoke(new VoideDelegate(delegate()
+				instance.Invoke(new VoidDelegate(delegate()
 				{
 					instance.FolderSelected.Text = directory;
 				}));
@@ -608,7 +608,7 @@ namespace ThrottleStorage
 				{
 					Thread.Sleep(2000);
 					if (!moved && h==hash && selected!=null)
-						Invoke(new VoideDelegate(delegate() { if (selected!=null) context.Show(this, new Point(e.X, e.Y)); }));
+						Invoke(new VoidDelegate(delegate() { if (selected!=null) context.Show(this, new Point(e.X, e.Y)); }));
 				}).Start();
 		}
 		
