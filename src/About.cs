@@ -41,7 +41,7 @@ namespace ThrottleStorage
 			this.Link.Size = new System.Drawing.Size(237, 20);
 			this.Link.TabIndex = 11;
 			this.Link.Text = "Search for updates";
-			this.Link.Click += new System.EventHandler(this.Link_Click_1);
+			this.Link.Click += new System.EventHandler(this.Link_Click);
 			// 
 			// label4
 			// 
@@ -111,7 +111,7 @@ namespace ThrottleStorage
 		/// <summary>
 		/// Opens the updates site; a failure only goes to debug output.
 		/// </summary>
-		private void Link_Click_1(object sender, EventArgs e)
+		private void Link_Click(object sender, EventArgs e)
 		{
 			try
 			{

@@ -73,7 +73,7 @@ namespace ThrottleStorage
 			// menuAnalize
 			// 
 			this.menuAnalize.Text = "Analize";
-			this.menuAnalize.Click += new System.EventHandler(this.menuItem2_Click);
+			this.menuAnalize.Click += new System.EventHandler(this.menuAnalize_Click);
 			// 
 			// menuOpen
 			// 
@@ -625,7 +625,7 @@ namespace ThrottleStorage
 				Refresh();
 			}
 		}
-		private void menuItem2_Click(object sender, EventArgs e)
+		private void menuAnalize_Click(object sender, EventArgs e)
 		{
 			if (selected!=null)
 			{
