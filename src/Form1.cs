@@ -278,13 +278,13 @@ namespace ThrottleStorage
 		protected void DrawFolders(Folder parent, double start, double max, int radius, Graphics g, int level)
 		{
 			double angle;
-			int inradius = radius+levelsincrease;
+			int outerradius = radius+levelsincrease;
 			ImageAttributes transact = new ImageAttributes();
 			transact.SetColorKey(BackColor, BackColor);
 			// Add returns the band that already exists at this radius, so siblings at the same
 			// depth share one band.
-			ClickableArea carea = caroot.Add(radius, inradius, null);
-			Rectangle cR = new Rectangle(Width/2-inradius, Height/2-inradius, inradius*2, inradius*2);
+			ClickableArea carea = caroot.Add(radius, outerradius, null);
+			Rectangle cR = new Rectangle(Width/2-outerradius, Height/2-outerradius, outerradius*2, outerradius*2);
 			int decreaser = 0;
 			// FoldersSize counts subfolders only, not parent's own files. Excluded subfolders are
 			// removed so the visible sectors fill the span.
@@ -313,12 +313,12 @@ namespace ThrottleStorage
 					carea.Add(start, start+angle, f);
 					// Each arc is drawn on its own full-size bitmap. The colour key makes
 					// BackColor transparent, so earlier rings are not overwritten.
-					Bitmap b = PaintArc(start, angle, inradius, radius, GetColor(start, level));
+					Bitmap b = PaintArc(start, angle, outerradius, radius, GetColor(start, level));
 					
-					g.DrawImage(b, cR, 0, 0, inradius*2, inradius*2, GraphicsUnit.Pixel, transact);
+					g.DrawImage(b, cR, 0, 0, outerradius*2, outerradius*2, GraphicsUnit.Pixel, transact);
 					if (level+1<maxlevels)
 					{
-						DrawFolders(f, start, angle, inradius, g, level+1);
+						DrawFolders(f, start, angle, outerradius, g, level+1);
 					}
 					b.Dispose();
 					start+=angle+0.02;
