@@ -288,26 +288,26 @@ namespace ThrottleStorage
 			int decreaser = 0;
 			// FoldersSize counts subfolders only, not parent's own files. Excluded subfolders are
 			// removed so the visible sectors fill the span.
-			long filesize = parent.FoldersSize;
+			long foldersize = parent.FoldersSize;
 			foreach (Folder f in parent.SubFolders)
 			{
 				if (f.Exclude)
-					filesize -= f.Size;
+					foldersize -= f.Size;
 			}
 			// This first pass counts the sectors that will be drawn, so that 0.02 rad can be
 			// reserved for the gap after each one; for example, 2π with 3 sectors leaves 2π-0.06
 			// to share.
 			foreach (Folder f in parent.SubFolders)
 			{
-				angle = (((double)f.Size)/filesize)*(max-0.02*parent.SubFolders.Count);
+				angle = (((double)f.Size)/foldersize)*(max-0.02*parent.SubFolders.Count);
 				// Sectors of 0.02 rad or less are neither drawn nor clickable. A NaN ratio from a
-				// zero filesize also fails this test.
+				// zero foldersize also fails this test.
 				if (angle>0.02 && !f.Exclude)
 					decreaser++;
 			}
 			foreach (Folder f in parent.SubFolders)
 			{
-				angle = (((double)f.Size)/filesize)*(max-0.02*decreaser);
+				angle = (((double)f.Size)/foldersize)*(max-0.02*decreaser);
 				if (angle>0.02 && !f.Exclude)
 				{
 					carea.Add(start, start+angle, f);
