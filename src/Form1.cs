@@ -376,33 +376,33 @@ namespace ThrottleStorage
 		/// <summary>
 		/// The hue cycles around the circle in thirds, each blending two channels. b is the floor:
 		/// level 0 gives b=128, c=127, and level 4 gives b=25, c=230, so deeper rings are more
-		/// saturated. c+b is at most 255, so no byte overflows. a is passed as the blue component.
+		/// saturated. c+b is at most 255, so no byte overflows.
 		/// </summary>
 		protected Color GetColor(double angle, int level)
 		{
 			byte b = (byte)((((float)(maxlevels-level))/((float)maxlevels))*128);
 			byte c = (byte)(255-b);
-			byte r=0,g=0,a=0;
+			byte red=0,green=0,blue=0;
 			double third=Math.PI*2.0/3.0;
 			if (angle<third)
 			{
-				g = (byte)((angle/third)*c+b);
-				r = (byte)(((third-angle)/third)*c+b);
-				a = (byte)(b);
+				green = (byte)((angle/third)*c+b);
+				red = (byte)(((third-angle)/third)*c+b);
+				blue = (byte)(b);
 			}
 			else if (angle<2*third)
 			{
-				a = (byte)(((angle-third)/third)*c+b);
-				g = (byte)(((third*2-angle)/third)*c+b);
-				r = (byte)b;
+				blue = (byte)(((angle-third)/third)*c+b);
+				green = (byte)(((third*2-angle)/third)*c+b);
+				red = (byte)b;
 			}
 			else
 			{
-				r = (byte)(((angle-2*third)/third)*c+b);
-				a = (byte)(((third*3-angle)/third)*c+b);
-				g = (byte)b;
+				red = (byte)(((angle-2*third)/third)*c+b);
+				blue = (byte)(((third*3-angle)/third)*c+b);
+				green = (byte)b;
 			}
-			return Color.FromArgb(r, g, a);
+			return Color.FromArgb(red, green, blue);
 		}
 
 		/// <summary>
