@@ -380,7 +380,7 @@ namespace ThrottleStorage
 		/// </summary>
 		protected Color GetColor(double angle, int level)
 		{
-			byte b = (byte)((((float)(maxlevels-level))/((float)maxlevels))*128);
+			byte b = (byte)((float)(maxlevels-level)/maxlevels*128);
 			byte c = (byte)(255-b);
 			byte red=0,green=0,blue=0;
 			double third=Math.PI*2.0/3.0;
@@ -388,19 +388,19 @@ namespace ThrottleStorage
 			{
 				green = (byte)((angle/third)*c+b);
 				red = (byte)(((third-angle)/third)*c+b);
-				blue = (byte)(b);
+				blue = b;
 			}
 			else if (angle<2*third)
 			{
 				blue = (byte)(((angle-third)/third)*c+b);
 				green = (byte)(((third*2-angle)/third)*c+b);
-				red = (byte)b;
+				red = b;
 			}
 			else
 			{
 				red = (byte)(((angle-2*third)/third)*c+b);
 				blue = (byte)(((third*3-angle)/third)*c+b);
-				green = (byte)b;
+				green = b;
 			}
 			return Color.FromArgb(red, green, blue);
 		}
