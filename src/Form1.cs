@@ -453,15 +453,15 @@ namespace ThrottleStorage
 				return null;
 			}
 
-			public ClickableArea Add(double min, double max, Folder Tag)
+			public ClickableArea Add(double min, double max, Folder tag)
 			{
 				// Looks up by the midpoint of the new range. If an existing child covers it, that
-				// child is returned and the new bounds and Tag are ignored. Sibling ranges must
+				// child is returned and the new bounds and tag are ignored. Sibling ranges must
 				// not overlap.
 				ClickableArea a = Find(min+(max-min)/2, -1);
 				if (a==null)
 				{
-					a = new ClickableArea(min, max, Tag);
+					a = new ClickableArea(min, max, tag);
 					subareas.Add(a);
 				}
 				return a;
